@@ -107,7 +107,7 @@ public class csInput : MonoBehaviour
                 csGameManager._.ChangeState_Stage();
             }
         }
-        else if (csGameManager._.gameState == csGameManager.GameStates.MainMenu)
+        else if (csGameManager._.gameState == csGameManager.GameStates.Menu)
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
