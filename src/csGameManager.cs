@@ -217,7 +217,8 @@ public class csGameManager : MonoBehaviour
 
     public void QuitLevel()
     {
-
+        AnimateLevelTilesBackToFlat();
+        ChangeState_Stage();
     }
 
     public void AnimateLevelTilesBackToFlat()

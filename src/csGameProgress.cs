@@ -77,7 +77,7 @@ public class csGameProgress : MonoBehaviour
         PlayerPrefs.SetInt("StageNumber", 1);
         // The cap is set first, otherwise the starting retries would be clamped by the old cap.
         SetRetriesMax(3,true);
-        SetRetries(Retries_PerStage, true);
+        SetRetries(Retries_Starting, true);
     }
 
     public void SaveProgress()

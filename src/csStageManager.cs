@@ -120,9 +120,9 @@ public class csStageManager : MonoBehaviour
         csLevelTile cl = csLevelTile.selectedLevel.GetComponent<csLevelTile>();
 
         // The horizontal component of dir moves the column, and the vertical component moves the
-        // row in the opposite sign. No range check is done, so the caller must keep the move on
-        // the board.
-        csLevelTile.boardTiles[cl.r - (int)dir[1]][cl.c + (int)dir[0]].SelectThis();
+        // row in the opposite sign. A move off the board is ignored.
+        if (IsLevelXYInRange(cl.r - (int)dir[1], cl.c + (int)dir[0]))
+            csLevelTile.boardTiles[cl.r - (int)dir[1]][cl.c + (int)dir[0]].SelectThis();
     }
 
     public void AnimateWinStage()
