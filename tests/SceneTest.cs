@@ -71,11 +71,17 @@ public abstract class SceneTest : IDisposable
     }
 
     /// <summary>
-    /// Begins the selected level and closes the first-level hint.
+    /// Begins the selected level, closing the hints before and after, which would take the key.
     /// </summary>
     protected static void BeginLevel()
     {
+        CloseHint();
         Press(KeyCode.Space);
+        CloseHint();
+    }
+
+    static void CloseHint()
+    {
         if (csHintManager._.activeHintPanel != null) Press(KeyCode.Space);
     }
 
