@@ -86,7 +86,7 @@ static void Print()
         {
             Text text = g.GetComponent<Text>();
             if (g.GetComponent<Button>() != null) parts.Add("[" + Label(g) + "]");
-            else if (text != null && text.text != "" && g.transform.parent.GetComponent<Button>() == null)
+            else if (text != null && !string.IsNullOrEmpty(text.text) && g.transform.parent.GetComponent<Button>() == null)
                 parts.Add(text.text + (g.transform.localScale.y < 1 ? " (unfolding, " + (int)(g.transform.localScale.y * 100) + "% high)" : ""));
         }
         Console.WriteLine(panel.name + ": " + string.Join(" | ", parts));
