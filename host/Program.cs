@@ -37,7 +37,8 @@ while ((line = Console.ReadLine()) != null)
         Console.WriteLine("bad command: " + line.Trim());
         continue;
     }
-    Engine.RunUntilIdle();
+    // Capped at 3 s, so that a long animation (a stage won) shows midway; `wait` plays the rest.
+    Engine.RunUntilIdle(3);
     Print();
 }
 
