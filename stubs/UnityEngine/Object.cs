@@ -54,15 +54,11 @@ namespace UnityEngine
                 foreach (FieldInfo f in from.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
                 {
                     object v = f.GetValue(from);
-                    if (v is IList list && f.FieldType.IsGenericType)
+                    if (f.FieldType.IsGenericType && typeof(IList).IsAssignableFrom(f.FieldType))
                     {
                         IList own = (IList)Activator.CreateInstance(f.FieldType);
-                        foreach (object item in list) own.Add(Remap(item, map));
+                        if (v != null) foreach (object item in (IList)v) own.Add(Remap(item, map));
                         v = own;
-                    }
-                    else if (v == null && typeof(IList).IsAssignableFrom(f.FieldType) && f.FieldType.IsGenericType)
-                    {
-                        v = Activator.CreateInstance(f.FieldType);
                     }
                     f.SetValue(to, Remap(v, map));
                 }
