@@ -58,6 +58,8 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
 
+        public float this[int index] => index == 0 ? x : index == 1 ? y : z;
+
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized => this / magnitude;
 

@@ -233,15 +233,13 @@ namespace UnityEngine
                 float near = 0, far = float.MaxValue;
                 for (int i = 0; i < 3 && near <= far; i++)
                 {
-                    float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-                    float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-                    float half = (i == 0 ? box.size.x : i == 1 ? box.size.y : box.size.z) * 0.5f;
-                    if (Math.Abs(di) < 1e-9f)
+                    float half = box.size[i] * 0.5f;
+                    if (Math.Abs(d[i]) < 1e-9f)
                     {
-                        if (Math.Abs(oi) > half) near = float.MaxValue;
+                        if (Math.Abs(o[i]) > half) near = float.MaxValue;
                         continue;
                     }
-                    float t1 = (-half - oi) / di, t2 = (half - oi) / di;
+                    float t1 = (-half - o[i]) / d[i], t2 = (half - o[i]) / d[i];
                     near = Math.Max(near, Math.Min(t1, t2));
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
