@@ -93,7 +93,10 @@ public class csLevelLoader : MonoBehaviour
             else
             {             
                 // The final position is left empty and becomes the cursor start, so the player
-                // starts on a free slot.
+                // starts on a free slot. A last step that stops on a ball adds one there and the
+                // walk goes on.
+                if (i == ballCount - 1 && temp[nextBallPos.y][nextBallPos.x] != 0)
+                    i--;
                 if(i < ballCount - 1)
                     temp[nextBallPos.y][nextBallPos.x]++;
             }

@@ -98,11 +98,13 @@ public class JobTests : SceneTest
         Assert.Equal(csGameManager.GameStates.Playing, State);
         Assert.Equal(7, csBoard._.slots.Count);
         Assert.All(csBoard._.slots, row => Assert.Equal(7, row.Count));
-        // Row 0 asks for 5 balls: the walk's last step is the cursor's start and holds none.
-        Assert.Equal(4, csBoard._.slots.SelectMany(row => row).Sum(s => s.balls.Count));
-        Assert.Equal(4, csLevelLoader._.ballsLeft);
+        // Row 0 asks for 5 balls: the walk's last step is the cursor's start and holds none. Here
+        // that step first stopped on a ball, which took one more.
+        Assert.Equal(5, csBoard._.slots.SelectMany(row => row).Sum(s => s.balls.Count));
+        Assert.Equal(5, csLevelLoader._.ballsLeft);
         Vector2Int start = csLevelLoader._.currentLevel.startCoord;
         Assert.Equal(csBoard._.slots[start.y][start.x], csCursor._.slot);
+        Assert.Equal(0, csCursor._.slot.Value);
         Assert.Equal(Tile(0, 6).initialisationPos + new Vector3(0, 8, -3), csCamera._.transform.position);
     }
 
@@ -262,7 +264,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void GetLevelData_SameSeedSameBoardWithOneBallFewerThanAsked()
+    public void GetLevelData_SameSeedSameBoardWithABallForEachStepButTheLast()
     {
         LevelData a = csLevelLoader._.GetLevelData(10006, 20);
         LevelData b = csLevelLoader._.GetLevelData(10006, 20);
@@ -270,6 +272,8 @@ public class JobTests : SceneTest
         Assert.Equal(a.slotData, b.slotData);
         Assert.Equal(a.startCoord, b.startCoord);
         Assert.NotEqual(a.slotData, c.slotData);
-        Assert.Equal(19, a.slotData.Sum(row => row.Sum()));
+        // 20 asked: 19 from the walk, and 2 more where its last step stopped on a ball twice.
+        Assert.Equal(21, a.slotData.Sum(row => row.Sum()));
+        Assert.Equal(0, a.slotData[a.startCoord.y][a.startCoord.x]);
     }
 }
