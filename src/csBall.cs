@@ -63,7 +63,7 @@ public class csBall : MonoBehaviour, ITouchListener
                 pos.z -= (dir.y * 0.3f);
                 pos.y -= 0.0002f * (i * i);
                 this.gameObject.transform.position = pos;
-                this.gameObject.transform.Rotate(rotX, 0, rotX);
+                this.gameObject.transform.Rotate(rotX, 0, rotY);
             }
             yield return 0;
 

@@ -207,10 +207,11 @@ public class csStageManager : MonoBehaviour
         csLevelTile.allBoardTiles.ForEach(x => x.examined = false);
     }
     /// <summary>
-    /// Marks nothing as examined itself and always returns false.
+    /// Marks each tile it reaches as examined and always returns false.
     /// </summary>
     public bool CheckTileNeighbours(csLevelTile tile)
     {
+        tile.examined = true;
         foreach (csLevelTile neigh in tile.neighs)
         {
             if (!neigh.failed && !neigh.examined)
