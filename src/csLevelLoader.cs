@@ -54,15 +54,13 @@ public class csLevelLoader : MonoBehaviour
                 new List<int> {0, 0, 0, 0, 0, 0, 0}
             };
 
-        List<List<int>> temp = newBoard;
-
         // Reseeds Unity's global Random, so the same seed always yields the same level; this also
         // resets the sequence for other users of Random.
         Random.InitState(seed + 1000);
         int length = (int)csBoard._.BoardSize;
         Vector2Int nextBallPos = new Vector2Int(Random.Range(0, length), Random.Range(0, length));
         Vector2Int prevPos = nextBallPos;
-        temp[nextBallPos.y][nextBallPos.x]++;
+        newBoard[nextBallPos.y][nextBallPos.x]++;
 
         for (int i = 1; i < ballCount; i++)
         {
@@ -79,7 +77,7 @@ public class csLevelLoader : MonoBehaviour
                     nextBallPos.x -= dir.x;
                     break;
                 }
-                if (temp[nextBallPos.y][nextBallPos.x] != 0)
+                if (newBoard[nextBallPos.y][nextBallPos.x] != 0)
                 {
                     break;
                 }
@@ -95,10 +93,10 @@ public class csLevelLoader : MonoBehaviour
                 // The final position is left empty and becomes the cursor start, so the player
                 // starts on a free slot. A last step that stops on a ball adds one there and the
                 // walk goes on.
-                if (i == ballCount - 1 && temp[nextBallPos.y][nextBallPos.x] != 0)
+                if (i == ballCount - 1 && newBoard[nextBallPos.y][nextBallPos.x] != 0)
                     i--;
                 if(i < ballCount - 1)
-                    temp[nextBallPos.y][nextBallPos.x]++;
+                    newBoard[nextBallPos.y][nextBallPos.x]++;
             }
 
             prevPos = nextBallPos;
@@ -107,7 +105,7 @@ public class csLevelLoader : MonoBehaviour
         Debug.Log("Generated Level: " + seed);
 
         return new LevelData {
-            slotData = temp,
+            slotData = newBoard,
             startCoord = nextBallPos
          }; 
     }
