@@ -139,7 +139,7 @@ public class csGameManager : MonoBehaviour
         }
 
         csMain._.board.SetActive(true);
-        csMain._.board.GetComponent<csBoard>().MoveToBoardTile(csLevelTile.selectedLevel.gameObject);
+        csMain._.board.GetComponent<csBoard>().MoveToBoardTile(csLevelTile.selectedLevel);
 
         gameState = GameStates.Playing;
         Debug.Log("Begin Round");

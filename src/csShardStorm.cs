@@ -61,7 +61,7 @@ public class csShardStorm : MonoBehaviour
 
         for (int i = 0; i <= duration; i++)
         {
-            float f = (float)i / (float)duration;
+            float f = i / duration;
             // Fade-in runs the same lerp backwards, from 0.1 scale back to the starting scale,
             // over 11 frames.
             transform.localScale = Vector3.Lerp(startScale, finishScale, starting ? 1f - f : f);

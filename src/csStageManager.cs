@@ -144,7 +144,7 @@ public class csStageManager : MonoBehaviour
         {
             for (int j = 0; j < csLevelTile.boardTiles[i].Count; j++)
             {
-                csLevelTile tile = csLevelTile.boardTiles[i][j].GetComponent<csLevelTile>();
+                csLevelTile tile = csLevelTile.boardTiles[i][j];
 
                 tile.fleePos1 = tile.initialisationPos + new Vector3(0f, -spread, -spread) + Random.insideUnitSphere * randomness;
                 tile.fleePos2 = tile.initialisationPos + new Vector3(0f, spread, spread) + Random.insideUnitSphere * randomness;
