@@ -64,7 +64,7 @@ public class csLevelLoader : MonoBehaviour
 
         for (int i = 1; i < ballCount; i++)
         {
-            Vector2Int dir = csInput.dirs[Random.Range(0, 4)];
+            Vector2Int dir = csInput.dirs[Random.Range(0, csInput.dirs.Count)];
             // The walk may stop early at the board edge or on an occupied slot.
             int distanceToTravel = Random.Range(0, length - 2);
             for (int q = 0; q < distanceToTravel; q++)

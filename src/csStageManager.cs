@@ -65,7 +65,7 @@ public class csStageManager : MonoBehaviour
             {
                 csLevelTile tile = csLevelTile.boardTiles[r][c];
 
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < csInput.dirs.Count; i++)
                 {
                     int r2 = r + csInput.dirs[i][0];
                     int c2 = c + csInput.dirs[i][1];
